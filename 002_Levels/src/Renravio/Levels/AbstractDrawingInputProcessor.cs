@@ -1,8 +1,6 @@
 using UnityEngine;
 using KunstStoff.ServiceLoader;
-using Renravio.Commons;
 using Renravio.Services;
-using Renravio.Audio;
 
 namespace Renravio.Levels {
 	[RequireComponent(typeof(IDrawing))]

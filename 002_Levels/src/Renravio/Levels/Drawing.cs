@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using KunstStoff.ServiceLoader;
 using Renravio.Config;
 using Renravio.Services;
-using SmoothMoves;
 using UnityEngine;
 using UnityEngine.Events;
-using Renravio.Audio;
 
 namespace Renravio.Levels {
 

@@ -1,0 +1,4 @@
+namespace Renravio.Levels {
+
+  public enum DrawingTools { None, Point, Line, HalfLine, LineSegment, Circle, Erazer, Undo, Dig }
+}

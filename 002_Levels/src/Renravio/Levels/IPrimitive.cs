@@ -1,0 +1,5 @@
+namespace Renravio.Levels {
+
+  public interface IPrimitive {
+  }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Renravio.Levels {
+
+  public class ToolButton : MonoBehaviour {
+  }
+}

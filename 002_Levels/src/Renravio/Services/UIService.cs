@@ -1,0 +1,5 @@
+namespace Renravio.Services {
+
+  public class UIService {
+  }
+}
