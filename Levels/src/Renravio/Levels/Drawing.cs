@@ -61,7 +61,7 @@ namespace Renravio.Levels {
       levelService = ServiceLocator.Instance.GetService<LevelService>();
       levelService.RegisterDrawing(this);
       levelService.onLevelExit += OnLevelExit;
-		Renravio.Config.GlobalLevelConfig config = levelService.Config;
+		GlobalLevelConfig config = levelService.Config;
 		transform.position = new Vector3(
 			config.Position.x,
 			config.Position.y,
@@ -229,8 +229,7 @@ namespace Renravio.Levels {
     }
 
     public virtual Vector2 GetLocalPoint(Vector2 coordWorld) {
-      Vector2 point = transform.InverseTransformPoint(levelService.SnapToGrid(coordWorld, GlobalLevelConfig.WorldToGridMode.Nearest));
-      return point;
+      return transform.InverseTransformPoint(levelService.SnapToGrid(coordWorld, GlobalLevelConfig.WorldToGridMode.Nearest));
     }
 
     protected virtual IPrimitive InstantiatePrimitivePrefab(DrawingTools tool, Vector2 point) {
